@@ -2,7 +2,6 @@
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Content;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
@@ -187,6 +186,11 @@ namespace YCOM
             if (Input.IsKeyTapped(Keys.F10))
             {
                 MediaPlayer.IsMuted = !MediaPlayer.IsMuted;
+            }
+            //DEBUG: opens the map editor on a generated map
+            if (Debug && Input.IsKeyTapped(Keys.F9) && !(Room is EditBattleRoom))
+            {
+                Room = new EditBattleRoom(0, 0, new Mission());
             }
 
             // The arcade handling runs before the pause and help keys, so a room switch made there

@@ -8,6 +8,8 @@ namespace YCOM
         /// </summary>
         static void Main(string[] args)
         {
+            // "--arcade" starts the arcade edition.
+            Engine.ARCADE = args.Length > 0 && args[0] == "--arcade";
             using (Engine game = new Engine())
             {
                 game.Run();

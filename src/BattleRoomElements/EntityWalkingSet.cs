@@ -6,8 +6,6 @@ using System.Linq;
 using YCOM.Entities;
 using YCOM.Rooms;
 using YCOM.Support;
-using YCOM.UIElements;
-using YCOM.UIElements.GameBar;
 
 namespace YCOM.BattleRoomElements
 {

@@ -9,28 +9,28 @@ namespace YCOM.Entities
 			// Unknown AnimationCharacter values fall through to the player textures.
 			switch (a)
 			{
-				case AnimationCharacter.Player:
+				case AnimationCharacter.Soldier:
 				default:
 					// Each animation is registered under its BattleAnimation value cast to int,
 					// the same key the wrappers below pass to the base set.
-					animations.Add(new Animation(TextureBin.GetTexture("player1Battle"), 1, 16, 10, (int)(BattleAnimation.Idle)));
-					animations.Add(new Animation(TextureBin.GetTexture("player1Battle"), 1, 16, 10, (int)(BattleAnimation.Moving)));
-                    animations.Add(new Animation(TextureBin.GetTexture("player1Battle"), 1, 16, 10, (int)(BattleAnimation.TwoHanded)));
-                    // Animating is the one entry with different numbers (2 and 5 rather than 1 and
+					animations.Add(new Animation(TextureBin.GetTexture("player1Battle"), 1, 16, 10, (int)(BattleAnimation.BehindFull)));
+					animations.Add(new Animation(TextureBin.GetTexture("player1Battle"), 1, 16, 10, (int)(BattleAnimation.BehindHalf)));
+                    animations.Add(new Animation(TextureBin.GetTexture("player1Battle"), 1, 16, 10, (int)(BattleAnimation.Open)));
+                    // Shoot is the one entry with different numbers (2 and 5 rather than 1 and
                     // 10), for both characters.
-                    animations.Add(new Animation(TextureBin.GetTexture("player1Battle"), 2, 16, 5, (int)(BattleAnimation.Animating)));
-                    animations.Add(new Animation(TextureBin.GetTexture("player1Battle"), 1, 16, 10, (int)(BattleAnimation.Thumbsup)));
+                    animations.Add(new Animation(TextureBin.GetTexture("player1Battle"), 2, 16, 5, (int)(BattleAnimation.Shoot)));
+                    animations.Add(new Animation(TextureBin.GetTexture("player1Battle"), 1, 16, 10, (int)(BattleAnimation.Hit)));
                     animations.Add(new Animation(TextureBin.GetTexture("player1Battle"), 1, 16, 10, (int)(BattleAnimation.Dead)));
-                    animations.Add(new Animation(TextureBin.GetTexture("player1Battle"), 1, 16, 10, (int)(BattleAnimation.Usurped)));
+                    animations.Add(new Animation(TextureBin.GetTexture("player1Battle"), 1, 16, 10, (int)(BattleAnimation.Miss)));
 					break;
 				case AnimationCharacter.Alien:
-					animations.Add(new Animation(TextureBin.GetTexture("enemy1Battle"), 1, 16, 10, (int)(BattleAnimation.Idle)));
-					animations.Add(new Animation(TextureBin.GetTexture("enemy1Battle"), 1, 16, 10, (int)(BattleAnimation.Moving)));
-					animations.Add(new Animation(TextureBin.GetTexture("enemy1Battle"), 1, 16, 10, (int)(BattleAnimation.TwoHanded)));
-					animations.Add(new Animation(TextureBin.GetTexture("enemy1Battle"), 2, 16, 5, (int)(BattleAnimation.Animating)));
-					animations.Add(new Animation(TextureBin.GetTexture("enemy1Battle"), 1, 16, 10, (int)(BattleAnimation.Thumbsup)));
+					animations.Add(new Animation(TextureBin.GetTexture("enemy1Battle"), 1, 16, 10, (int)(BattleAnimation.BehindFull)));
+					animations.Add(new Animation(TextureBin.GetTexture("enemy1Battle"), 1, 16, 10, (int)(BattleAnimation.BehindHalf)));
+					animations.Add(new Animation(TextureBin.GetTexture("enemy1Battle"), 1, 16, 10, (int)(BattleAnimation.Open)));
+					animations.Add(new Animation(TextureBin.GetTexture("enemy1Battle"), 2, 16, 5, (int)(BattleAnimation.Shoot)));
+					animations.Add(new Animation(TextureBin.GetTexture("enemy1Battle"), 1, 16, 10, (int)(BattleAnimation.Hit)));
 					animations.Add(new Animation(TextureBin.GetTexture("enemy1Battle"), 1, 16, 10, (int)(BattleAnimation.Dead)));
-					animations.Add(new Animation(TextureBin.GetTexture("enemy1Battle"), 1, 16, 10, (int)(BattleAnimation.Usurped)));
+					animations.Add(new Animation(TextureBin.GetTexture("enemy1Battle"), 1, 16, 10, (int)(BattleAnimation.Miss)));
 					break;
 			}
 		}
@@ -43,7 +43,7 @@ namespace YCOM.Entities
 			base.SetDefaultAnimation((int)(b));
 		}
 
-		public void SetTemporaryAnimation(BattleAnimation b, int timer, bool resetOnEnd)
+		public void SetTemporaryAnimation(BattleAnimation b, int timer, bool resetOnEnd = false)
 		{
 			base.SetTemporaryAnimation((int)(b), timer, resetOnEnd);
 		}

@@ -324,3 +324,21 @@ namespace YCOM.Entities
         }
     }
 }
+
+namespace YCOM.Entities
+{
+    // a big, slow and tough enemy
+    public class HulkEnemy : Enemy
+    {
+        public HulkEnemy(Vector2 position, Team team, Rooms.BattleRoom room)
+            : base(position, team, room)
+        {
+            Stats.Health = HQ.Stats.Constants.Settings.HulkHealth;
+            Stats.MaxHealth = HQ.Stats.Constants.Settings.HulkHealth;
+            Stats.Attack = HQ.Stats.Constants.Settings.HulkAttack;
+            Stats.WalkDistance = HQ.Stats.Constants.Settings.HulkWalkDistance;
+
+            Animation.MyColor = Color.DarkSeaGreen;
+        }
+    }
+}

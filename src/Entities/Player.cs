@@ -8,7 +8,6 @@ using YCOM.BattleRoomElements.BattleEvents;
 using YCOM.HQ.Stats;
 using YCOM.Rooms;
 using YCOM.Support;
-using YCOM.VisualEffects;
 
 namespace YCOM.Entities
 {
@@ -87,7 +86,7 @@ namespace YCOM.Entities
 
         private bool foundPromo = false;
 
-        public Player(Vector2 Position, BattleRoomElements.Team team, BattleRoom room, EntityStats stats)
+        public Player(Vector2 Position, BattleRoomElements.Team team, BattleRoom room, EntityStats stats = null)
             : base(Position, team, new LivingAnimationSet(AnimationCharacter.Soldier), room, stats)
         {
             SetUpIcons();

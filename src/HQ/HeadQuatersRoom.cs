@@ -525,7 +525,7 @@ namespace YCOM.HQ
                     levelPanel.AddScreen(new TextScreen("+1 Health (1 Point)", TryPromote(1, soldier, soldier.FullName + "'s health has been upgraded to " + (soldier.Health + 1) + ".", () => soldier.Health++)));
                     levelPanel.AddScreen(new TextScreen("+5 Aim (1 Point)", TryPromote(1, soldier, soldier.FullName + "'s aim has been upgraded to " + (soldier.Aim + 5) + ".", () => soldier.Aim += 5)));
                     levelPanel.AddScreen(new TextScreen("+10 Patience (1 Point)", TryPromote(1, soldier, soldier.FullName + "'s patience has been upgraded to " + (soldier.Patience + 10) + ".", () => soldier.Patience += 10)));
-                    levelPanel.AddScreen(new TextScreen("+1 Attack (2 Points)", TryPromote(2, soldier, soldier.FullName + "'s attack has been upgraded to " + (soldier.BaseAttack + 1) + ".", () => soldier.BaseAttack += 2)));
+                    levelPanel.AddScreen(new TextScreen("+1 Attack (2 Points)", TryPromote(2, soldier, soldier.FullName + "'s attack has been upgraded to " + (soldier.BaseAttack + 1) + ".", () => soldier.BaseAttack += 1)));
 
                     foreach (SoldierBonus localB in soldier.UnactivatedBonus)
                         levelPanel.AddScreen(new TextScreen(localB.ButtonString, () => AddPrompt(new OverlayWindow(localB.PromptString, TryPromote(localB.Cost, soldier, localB.GetString,

@@ -3,13 +3,10 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using YCOM.BattleRoomElements;
 using YCOM.Entities;
-using YCOM.Items.Weapons;
 using YCOM.Rooms;
 using YCOM.Support;
 using YCOM.BattleRoomElements.BattleEvents;
 using YCOM.HQ;
-using YCOM.Entities.AIController;
-using YCOM.BattleRoomElements.GroundMapElements;
 
 namespace YCOM.Room
 {

@@ -11,7 +11,7 @@ using YCOM.BattleRoomElements;
 using YCOM.BattleRoomElements.BattleEvents;
 using YCOM.HQ;
 using YCOM.HQ.Stats;
-using YCOM.HQ.Stats.Constants;
+using static YCOM.HQ.Stats.Constants;
 
 namespace YCOM.Rooms
 {

@@ -37,7 +37,7 @@ namespace YCOM.Support
         /// <summary>
         /// Lines are measured at scale 2; spacing is added after every line, the last one too.
         /// </summary>
-        public static Vector2 GetTextBoxSize(List<Tuple<string, Color>> list, SpriteFont font, float spacing, Vector2 border)
+        public static Vector2 GetTextBoxSize(List<Tuple<string, Color>> list, SpriteFont font, float spacing, Vector2 border = default)
         {
             Vector2 retVal = new Vector2();
             foreach (Tuple<string, Color> tup in list)

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using YCOM.Support;
 using YCOM.Entities;
-using YCOM.Entities.Humanoids;
 
 namespace YCOM.BattleRoomElements.BattleEvents
 {
