@@ -124,6 +124,16 @@ namespace YCOM.Tests
         }
 
         /// <summary>
+        /// Updates whichever room the game is in, as Engine.Update does, until done.
+        /// </summary>
+        public static void RunGameUntil(Func<bool> done, int maxFrames = 3000)
+        {
+            for (int i = 0; i < maxFrames && !done(); i++)
+                Run(Engine.Room, 1);
+            Assert.True(done(), "the game did not get there in " + maxFrames + " frames");
+        }
+
+        /// <summary>
         /// Updates the battle until the entity's own turn runs with no event in the way.
         /// </summary>
         public static void StartTurnOf(BattleRoom room, LivingEntity entity)
