@@ -187,11 +187,6 @@ namespace YCOM
             {
                 MediaPlayer.IsMuted = !MediaPlayer.IsMuted;
             }
-            //DEBUG: opens the map editor on a generated map
-            if (Debug && Input.IsKeyTapped(Keys.F9) && !(Room is EditBattleRoom))
-            {
-                Room = new EditBattleRoom(0, 0, new Mission());
-            }
 
             // The arcade handling runs before the pause and help keys, so a room switch made there
             // is seen by them in the same frame.
@@ -242,6 +237,13 @@ namespace YCOM
             if (!TextBoxManager.Update())
             {
                 Room.Update();               
+            }
+
+            //DEBUG: opens the map editor on a generated map, after the room's update so that the
+            //editor's own F9 does not see the same tap
+            if (Debug && Input.IsKeyTapped(Keys.F9) && !(Room is EditBattleRoom))
+            {
+                Room = new EditBattleRoom(0, 0, new Mission());
             }
             
 

@@ -160,8 +160,7 @@ namespace YCOM.Tests
             HeadQuatersRoom hq = new HeadQuatersRoom();
             Engine.Room = hq;
             Release();
-            Microsoft.Xna.Framework.Input.KeyboardState i = new KeyboardState(Keys.I);
-            Support.Input.Update(i, new GamePadState(), new MouseState());
+            Support.Input.Update(new KeyboardState(Keys.I), new GamePadState(), new MouseState());
             engine.UpdateArcade();
             Assert.Same(Engine.HelpRoom, Engine.Room);
             Assert.Same(hq, Engine.PausedRoom);

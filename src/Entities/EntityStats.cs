@@ -12,9 +12,9 @@ namespace YCOM.Entities
     public class EntityStats
     {
         /// <summary>
-        /// Turn clock per point of patience: a starting soldier's 40 patience gives TURN_TIME.
+        /// Turn clock per point of patience: the versus soldiers' 25 patience gives TURN_TIME.
         /// </summary>
-        private const float MILLISECONDS_PER_PATIENCE = BattleControl.TURN_TIME / 40;
+        private const float MILLISECONDS_PER_PATIENCE = BattleControl.TURN_TIME / 25;
 
         public Soldier MySoldier;
         public string FirstName;
