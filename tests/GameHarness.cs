@@ -169,7 +169,7 @@ namespace YCOM.Tests
             lines.Insert(2, (markers.Count / 3).ToString());
             lines.AddRange(markers);
             File.WriteAllLines("Content/Levels/test.map", lines);
-            return new BattleRoom(0, 0, new Mission("test.map"), soldiers);
+            return new BattleRoom(0, 0, new Mission("test.map") { country = GameStats.Instance.Countries[0] }, soldiers);
         }
 
         public static Soldier NewSoldier(int aim = 65, int health = 10)
