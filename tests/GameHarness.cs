@@ -143,11 +143,6 @@ namespace YCOM.Tests
             RunUntil(room, () => !room.battleControl.Paused);
         }
 
-        public static void FinishEvents(BattleRoom room)
-        {
-            RunUntil(room, () => !room.battleControl.Paused);
-        }
-
         /// <summary>
         /// A battle on a map drawn in rows: '.' ground, '1'-'9' a raised tile, 'P' a soldier, 'E'
         /// an alien, 'A' a human-played alien. Soldiers take the given soldiers in marker order.
