@@ -265,7 +265,8 @@ namespace YCOM
                 }
                 else
                 {
-                    PausedRoom = Room;
+                    // Remembered for the help and pause keys too, which leave help to this room.
+                    PausedRoom = BadProgrammingExtraRoom = Room;
                     Room = Engine.HelpRoom;
                 }
             }

@@ -1,8 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 using YCOM.BattleRoomElements;
+using YCOM.BattleRoomElements.BattleEvents;
 using YCOM.Entities;
 using YCOM.HQ;
 using YCOM.HQ.Stats;
@@ -168,6 +171,44 @@ namespace YCOM.Tests
             Run(room, 1);
             RunUntil(room, () => !player.Overwatch);
             Assert.True(alien.Stats.Health < alien.Stats.MaxHealth);
+        }
+
+        /// <summary>
+        /// How much of the notice shows: the summed alpha of what it draws on a clear screen.
+        /// </summary>
+        private static long Shown(GraphicsDevice device, BattleNotice notice)
+        {
+            using RenderTarget2D target = new RenderTarget2D(device, Engine.SCREEN_WIDTH, Engine.SCREEN_HEIGHT);
+            using SpriteBatch spr = new SpriteBatch(device);
+            device.SetRenderTarget(target);
+            device.Clear(Color.Transparent);
+            spr.Begin();
+            notice.Draw(spr);
+            spr.End();
+            device.SetRenderTarget(null);
+            Color[] pixels = new Color[Engine.SCREEN_WIDTH * Engine.SCREEN_HEIGHT];
+            target.GetData(pixels);
+            return pixels.Sum(p => (long)p.A);
+        }
+
+        [Fact]
+        public void NoticeShowsAtOnceThenFadesOut()
+        {
+            GraphicsDevice device = Start().GraphicsDevice;
+            BattleRoom room = Battle(new List<Soldier> { NewSoldier() },
+                ".....",
+                ".P...",
+                "....E");
+            Player player = SoldierAt(room, 0);
+            StartTurnOf(room, player);
+            // As the room's drawing does each frame, so the notice sits over the soldier.
+            room.Camera.ComputeTranslation();
+            BattleNotice notice = new BattleNotice("OVERWATCH", player, 45);
+            long fresh = Shown(device, notice);
+            Assert.True(fresh > 0);
+            for (int i = 0; i < 80; i++)
+                notice.Update();
+            Assert.InRange(Shown(device, notice), 1, fresh - 1);
         }
 
         [Fact]
@@ -345,16 +386,26 @@ namespace YCOM.Tests
         [Fact]
         public void CheatKeysWinTheMission()
         {
+            void Cheat(BattleRoom room)
+            {
+                Hold(room, 1, Keys.P, Keys.O);
+                Support.Input.Update(new KeyboardState(Keys.P, Keys.O, Keys.I), new Microsoft.Xna.Framework.Input.GamePadState(), new MouseState());
+                room.Update();
+                Release();
+                RunGameUntil(() => Engine.Room is ResultsRoom, 1000);
+            }
+
             GameStats stats = NewCampaign();
             Mission mission = new Mission();
             mission.soldiers.AddRange(stats.Soldiers.Take(2));
-            BattleRoom room = Launch(mission);
-            Hold(room, 1, Keys.P, Keys.O);
-            Support.Input.Update(new KeyboardState(Keys.P, Keys.O, Keys.I), new Microsoft.Xna.Framework.Input.GamePadState(), new MouseState());
-            room.Update();
-            Release();
-            RunGameUntil(() => Engine.Room is ResultsRoom, 1000);
+            Cheat(Launch(mission));
             Assert.True(stats.HadBeginnerMission);
+            Assert.All(stats.Soldiers.Take(2), s => Assert.Equal(2, s.Level));
+
+            // The editor's battle fields soldiers with no roster record.
+            EditBattleRoom editor = new EditBattleRoom(0, 0, new Mission());
+            Engine.Room = editor;
+            Cheat(editor);
             Assert.All(stats.Soldiers.Take(2), s => Assert.Equal(2, s.Level));
         }
     }

@@ -115,6 +115,33 @@ namespace YCOM.Tests
             Assert.False(new LineOfSight(SoldierAt(walled, 0), AlienAt(walled, 0)).CanSeeOther);
         }
 
+        /// <summary>
+        /// The soldier's sight of an alien raised onto a tile seven high.
+        /// </summary>
+        private static LineOfSight SightOfRaisedAlien(params string[] rows)
+        {
+            BattleRoom room = Scene(50, rows);
+            room.GetTileAtGrid(AlienAt(room, 0).GridPosition).Height = 7;
+            Run(room, 1);
+            return new LineOfSight(SoldierAt(room, 0), AlienAt(room, 0));
+        }
+
+        [Fact]
+        public void SoldierSeesUpOverALowerStepAlongEitherAxis()
+        {
+            Assert.True(SightOfRaisedAlien(
+                "......",
+                ".P3.E.",
+                "......").CanSeeOther);
+            Assert.True(SightOfRaisedAlien(
+                "...",
+                ".P.",
+                ".3.",
+                "...",
+                ".E.",
+                "...").CanSeeOther);
+        }
+
         [Fact]
         public void DistanceAndMistChangeAim()
         {

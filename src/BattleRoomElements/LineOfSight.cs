@@ -134,9 +134,8 @@ namespace YCOM.BattleRoomElements
             //if we can see each other
             if (IsLineOfSightClear3D(room, start, startHeight, end, endHeight))
             {
-                // The saved line is drawn with Me.Height rather than the startHeight that passed
-                // the clear test, so the stored tiles can differ from the line that was checked.
-                SaveLineOfSight3D(Me.room, start, Me.Height, end, You.Height);
+                // The saved line is the one that passed the clear test.
+                SaveLineOfSight3D(Me.room, start, startHeight, end, endHeight);
 
                 //Store what the hell happened.
                 MePeeking = start != Me.GridPosition;
@@ -337,16 +336,8 @@ namespace YCOM.BattleRoomElements
             bool steepZ = Math.Abs(z1 - z0) > Math.Abs(x1 - x0);
             if (steepZ)
             {
-                if (!steep)
-                {
-                    Swap<int>(ref x0, ref z0);
-                    Swap<int>(ref x1, ref z1);
-                }
-                else
-                {
-                    Swap<int>(ref y0, ref z0);
-                    Swap<int>(ref y1, ref z1);
-                }
+                Swap<int>(ref x0, ref z0);
+                Swap<int>(ref x1, ref z1);
             }
 
             // All three coordinates are swapped together so the end points stay matched.
@@ -379,9 +370,10 @@ namespace YCOM.BattleRoomElements
             for (int x = x0; x <= x1; x++)
             {
                 // Undoes the axis swaps so the callback always receives real (x, y, z). After
-                // steep, the real x is held in y; if steepZ also applies, the real y is held in z.
+                // steep, the real x is held in y; after steepZ, the real z is held in x and what x
+                // held is in z.
                 if (steep?
-                    (steepZ? !plot(z, x, y) : !plot(y, x, z))
+                    (steepZ? !plot(y, z, x) : !plot(y, x, z))
                     : (steepZ? !plot(z, y, x) : !plot(x, y, z)))
                 {
                     // Stops at the first blocked tile, so the callback is never called for tiles

@@ -131,7 +131,7 @@ namespace YCOM.BattleRoomElements
         public void DrawResults(SpriteBatch spr, Vector2 position)
         {
             Vector2 start = position;
-            foreach (Tuple<string, Color> _e in breakdown)
+            foreach (Tuple<string, Color> _e in shortBreakdown)
             {
                 spr.DrawString(Support.TextureBin.MainFont, _e.Item1, start, _e.Item2);
                 start.Y += 16;

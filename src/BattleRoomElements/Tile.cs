@@ -56,6 +56,7 @@ namespace YCOM.BattleRoomElements
                 case TileType.Wall:
                     this.Height = REALLY_TALL;
                     MyTexture = TextureBin.GetTexture("dirt");
+                    MySideTexture = TextureBin.GetTexture("dirt");
                     break;
                 default:
                     MyTexture = TextureBin.GetTexture("pixel");

@@ -125,10 +125,6 @@ namespace YCOM.HQ
 
             }
 
-            // Selection can fall out of range after removals or wrapping on an empty list.
-            if (activeScreen < 0 || activeScreen >= screens.Count)
-                activeScreen = 0;
-
             // UPDATE SCREENS
             for (int i = 0; i < screens.Count; i++)
                 if (screens[i].Update(i == activeScreen))
@@ -137,6 +133,10 @@ namespace YCOM.HQ
             // Buffered removals from the loop above only take effect here, so the sizing below
             // sees the final list.
             screens.ApplyBuffers();
+
+            // Selection can fall out of range after removals or wrapping on an empty list.
+            if (activeScreen < 0 || activeScreen >= screens.Count)
+                activeScreen = 0;
 
             // UPDATE WIDTH
             if (screens.Count > 0) width = SPACING * 2 + screens.Max(s => s.Width);

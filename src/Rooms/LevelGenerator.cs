@@ -64,17 +64,16 @@ namespace YCOM.Rooms
             {
                 // generate size of building
                 int length = MathExtra.GetRandomInt(4, 9);
-                // The position limit keeps every patch inside the map; it assumes the map is wider
-                // and taller than the largest patch.
-                int posX = MathExtra.GetRandomInt(0, Width - length - 1);
+                // The position limit keeps every patch inside the border; it assumes the map is
+                // wider and taller than the largest patch.
+                int posX = MathExtra.GetRandomInt(1, Width - length - 1);
                 int height = MathExtra.GetRandomInt(4, 9);
-                int posY = MathExtra.GetRandomInt(0, Height - height - 1);
+                int posY = MathExtra.GetRandomInt(1, Height - height - 1);
 
                 for (int l = 0; l < length; l++)
                     for (int h = 0; h < height; h++)
                     {
-                        // Tiles are new objects, so patches can replace border tiles set earlier;
-                        // height 0 appears with roughly 1 in 48 odds, else 1.
+                        // Height 0 appears with roughly 1 in 48 odds, else 1.
                         map[posX + l, posY + h] = new BattleRoomElements.Tile(BattleRoomElements.TileType.Ground, MathExtra.GetRandomInt(0, 48) == 0 ? 0 : 1);
                         map[posX + l, posY + h].SetToSandTexture();
                     }
@@ -85,9 +84,9 @@ namespace YCOM.Rooms
             {
                 // generate size of building
                 int length = MathExtra.GetRandomInt(2, 6);
-                int posX = MathExtra.GetRandomInt(0, Width - length - 1);
+                int posX = MathExtra.GetRandomInt(1, Width - length - 1);
                 int height = MathExtra.GetRandomInt(2, 6);
-                int posY = MathExtra.GetRandomInt(0, Height - height - 1);
+                int posY = MathExtra.GetRandomInt(1, Height - height - 1);
 
                 for (int l = 0; l < length; l++)
                     for (int h = 0; h < height; h++)

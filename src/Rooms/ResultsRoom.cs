@@ -134,11 +134,11 @@ namespace YCOM.Rooms
                 }
             }
 
-            // Runs on failure as well as success. Each killer gets +2 Points and +1 Level once per
-            // results screen, however many kills they made.
+            // Runs on failure as well as success. Each killer with a soldier record gets +2 Points
+            // and +1 Level once per results screen, however many kills they made.
             foreach (LivingEntity member in battleRoom.YourTeam.TeamMembers)
             {
-                if (member.Stats.AmIAKiller) {
+                if (member.Stats.AmIAKiller && member.Stats.MySoldier != null) {
                     member.Stats.MySoldier.Points += 2;
                     member.Stats.MySoldier.Level += 1;
                     info.Add(member.Stats.FullName.ToUpper() + " is eligible for a promotion!");

@@ -163,7 +163,7 @@ namespace YCOM.Support
         {
             return IsSelectNextTapped() ||
                 (Input.GetGamePadState().ThumbSticks.Left.X > THUMB_STUCK_TAP &&
-                Input.GetGamePadStatePrev().ThumbSticks.Left.X < THUMB_STUCK_TAP);
+                Input.GetGamePadStatePrev().ThumbSticks.Left.X <= THUMB_STUCK_TAP);
         }
 
         /// <summary>

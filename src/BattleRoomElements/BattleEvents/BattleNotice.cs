@@ -55,7 +55,7 @@ namespace YCOM.BattleRoomElements.BattleEvents
 
             // Opacity stays 1 while timer is positive, then falls linearly to 0 at timer =
             // -maxTime.
-            Support.DrawHelper.DrawTextBox(spr, text, Support.TextureBin.MainFont, pos, 8, 8, Math.Min(1, 1 - timer / (float)maxTime));
+            Support.DrawHelper.DrawTextBox(spr, text, Support.TextureBin.MainFont, pos, 8, 8, Math.Min(1, 1 + timer / (float)maxTime));
         }
         public void OverrideCamera()
         {

@@ -410,13 +410,13 @@ namespace YCOM.BattleRoomElements.BattleEvents
             float t = (float)(cinemaLine - underLine) / (float)(CINEMA_LINE - underLine);
 
             Vector2 cinOffset = Vector2.UnitY * (CINEMA_LINE - underLine) * (1f - t);
-            // Both sprites use the shooter's scale factor, so they only match when both animations
-            // share a width.
+            // Each sprite is scaled by its own animation's width to one tile.
             float mul1 = tileWidth / lineOfSight.Me.Animation.Width;
             LivingAnimationSet ani1 = lineOfSight.Me.Animation;
             spr.Draw(ani1.BattleSet.GetTexture(), playerPos + cinOffset + Vector2.UnitY * lineOfSight.Me.PictureOffset * mul1, ani1.BattleSet.GetSourceRect(), ani1.MyColor, 0f, Vector2.Zero, mul1, SpriteEffects.None, 0f);
+            float mul2 = tileWidth / lineOfSight.You.Animation.Width;
             LivingAnimationSet ani2 = lineOfSight.You.Animation;
-            spr.Draw(ani2.BattleSet.GetTexture(), enemyPos + cinOffset + Vector2.UnitY * lineOfSight.You.PictureOffset * mul1, ani2.BattleSet.GetSourceRect(), ani2.MyColor, 0f, Vector2.Zero, mul1, SpriteEffects.FlipHorizontally, 0f);
+            spr.Draw(ani2.BattleSet.GetTexture(), enemyPos + cinOffset + Vector2.UnitY * lineOfSight.You.PictureOffset * mul2, ani2.BattleSet.GetSourceRect(), ani2.MyColor, 0f, Vector2.Zero, mul2, SpriteEffects.FlipHorizontally, 0f);
 
             //bullets
 
