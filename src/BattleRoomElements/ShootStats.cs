@@ -21,7 +21,6 @@ namespace YCOM.BattleRoomElements
 
         const int CLOSE_DISTANCE = 4, ULTRA_CLOSE_DISTANCE = 3, DIMINISHING_DISTANCE = 7, FAR_DISTANCE = 15;
 
-        List<Tuple<string, Color>> breakdown = new List<Tuple<string, Color>>();
         List<Tuple<string, Color>> shortBreakdown = new List<Tuple<string, Color>>();
         public ShootStats(LineOfSight los)
         {
