@@ -104,18 +104,18 @@ namespace YCOM.Rooms
                 // get selected 
                 mouseTile = GetGridFromPixel(Vector2.Transform(Input.MousePosition, Camera.GetInverseTraslation()));
 
-                // off the map: fall back to a default tile
-                if (!IsGridOnMap(mouseTile)) mouseTile = Vector2Int.One;
+                // off the map: no tile is under the mouse, so none is edited below
+                bool onMap = IsGridOnMap(mouseTile);
 
                 if (Input.IsKeyDown(Keys.LeftShift))
                 {
-                    if (Input.MouseLeftButtonTapped)
+                    if (onMap && Input.MouseLeftButtonTapped)
                     {
                         // Height has no upper bound here; only the lower bound of 0 is enforced
                         // below.
                         map[mouseTile.X, mouseTile.Y].Height++;
                     }
-                    if (Input.MouseRightButtonTapped)
+                    if (onMap && Input.MouseRightButtonTapped)
                     {
                         map[mouseTile.X, mouseTile.Y].Height--;
                         if (map[mouseTile.X, mouseTile.Y].Height < 0) map[mouseTile.X, mouseTile.Y].Height = 0;
@@ -129,29 +129,32 @@ namespace YCOM.Rooms
                     }
                 }
 
-                // tiles
-                if (Input.IsKeyDown(Keys.A)) map[mouseTile.X, mouseTile.Y].SetToEndGroundTexture();
-                if (Input.IsKeyDown(Keys.S)) map[mouseTile.X, mouseTile.Y].SetToConcreteTexture();
-                if (Input.IsKeyDown(Keys.D)) map[mouseTile.X, mouseTile.Y].SetToSandTexture();
-                if (Input.IsKeyDown(Keys.F)) map[mouseTile.X, mouseTile.Y].SetToGrassTexture();
-                if (Input.IsKeyDown(Keys.G)) map[mouseTile.X, mouseTile.Y].SetToRoadTexture();
-                if (Input.IsKeyDown(Keys.D1)) map[mouseTile.X, mouseTile.Y].MySideTexture = TextureBin.GetTexture("bricksDecal0");
-                if (Input.IsKeyDown(Keys.D2)) map[mouseTile.X, mouseTile.Y].MySideTexture = TextureBin.GetTexture("bricksDecal1");
-                if (Input.IsKeyDown(Keys.D3)) map[mouseTile.X, mouseTile.Y].MySideTexture = TextureBin.GetTexture("bricksDecal2");
-                if (Input.IsKeyDown(Keys.D4)) map[mouseTile.X, mouseTile.Y].MyTexture = TextureBin.GetTexture("concreteDecal0");
+                if (onMap)
+                {
+                    // tiles
+                    if (Input.IsKeyDown(Keys.A)) map[mouseTile.X, mouseTile.Y].SetToEndGroundTexture();
+                    if (Input.IsKeyDown(Keys.S)) map[mouseTile.X, mouseTile.Y].SetToConcreteTexture();
+                    if (Input.IsKeyDown(Keys.D)) map[mouseTile.X, mouseTile.Y].SetToSandTexture();
+                    if (Input.IsKeyDown(Keys.F)) map[mouseTile.X, mouseTile.Y].SetToGrassTexture();
+                    if (Input.IsKeyDown(Keys.G)) map[mouseTile.X, mouseTile.Y].SetToRoadTexture();
+                    if (Input.IsKeyDown(Keys.D1)) map[mouseTile.X, mouseTile.Y].MySideTexture = TextureBin.GetTexture("bricksDecal0");
+                    if (Input.IsKeyDown(Keys.D2)) map[mouseTile.X, mouseTile.Y].MySideTexture = TextureBin.GetTexture("bricksDecal1");
+                    if (Input.IsKeyDown(Keys.D3)) map[mouseTile.X, mouseTile.Y].MySideTexture = TextureBin.GetTexture("bricksDecal2");
+                    if (Input.IsKeyDown(Keys.D4)) map[mouseTile.X, mouseTile.Y].MyTexture = TextureBin.GetTexture("concreteDecal0");
 
-                // height
-                if (Input.IsKeyDown(Keys.Z)) map[mouseTile.X, mouseTile.Y].Height = 3;
-                if (Input.IsKeyDown(Keys.X)) map[mouseTile.X, mouseTile.Y].Height = 2;
-                if (Input.IsKeyDown(Keys.C)) map[mouseTile.X, mouseTile.Y].Height = 1;
-                if (Input.IsKeyDown(Keys.V)) map[mouseTile.X, mouseTile.Y].Height = 0;
+                    // height
+                    if (Input.IsKeyDown(Keys.Z)) map[mouseTile.X, mouseTile.Y].Height = 3;
+                    if (Input.IsKeyDown(Keys.X)) map[mouseTile.X, mouseTile.Y].Height = 2;
+                    if (Input.IsKeyDown(Keys.C)) map[mouseTile.X, mouseTile.Y].Height = 1;
+                    if (Input.IsKeyDown(Keys.V)) map[mouseTile.X, mouseTile.Y].Height = 0;
 
-                // nodes
-                if (Input.IsKeyTapped(Keys.E)) nodes.Add(new EditNode(mouseTile, "E"));
-                if (Input.IsKeyTapped(Keys.P)) nodes.Add(new EditNode(mouseTile, "P"));
-                if (Input.IsKeyTapped(Keys.O)) nodes.Add(new EditNode(mouseTile, "EP"));
-                // Removes every node on the tile, including duplicates placed by repeated taps.
-                if (Input.IsKeyDown(Keys.Delete)) nodes.RemoveAll(_e => _e.pos == mouseTile);
+                    // nodes
+                    if (Input.IsKeyTapped(Keys.E)) nodes.Add(new EditNode(mouseTile, "E"));
+                    if (Input.IsKeyTapped(Keys.P)) nodes.Add(new EditNode(mouseTile, "P"));
+                    if (Input.IsKeyTapped(Keys.O)) nodes.Add(new EditNode(mouseTile, "EP"));
+                    // Removes every node on the tile, including duplicates placed by repeated taps.
+                    if (Input.IsKeyDown(Keys.Delete)) nodes.RemoveAll(_e => _e.pos == mouseTile);
+                }
 
                 // save / load
                 if (Input.IsKeyTapped(Keys.PageUp) && Input.IsKeyDown(Keys.LeftControl))

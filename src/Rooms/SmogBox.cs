@@ -87,7 +87,7 @@ namespace YCOM.Rooms
 			smog.RemoveAll(s => s.life <= 0);
 
 			//Create New
-			Vector2Int topLeftCam = room.GetGridFromPixel(room.Camera.TopLeftCorner) / 2;
+			Vector2Int topLeftCam = room.GetGridFromPixel(room.Camera.TopLeftCorner);
 			Vector2Int bottomRightCam = room.GetGridFromPixel(room.Camera.Position + room.Camera.CameraViewportSize / 2);
 			// Clamped to the fog map bounds so indexing stays in range when the camera is near the
 			// edge.

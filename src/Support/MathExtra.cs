@@ -43,9 +43,8 @@ namespace YCOM.Support
         // list extension method to randomly rearrange element
         public static void Shuffle<T>(this IList<T> list)
         {
-            // a new generator for each call; calls very close together can get the same seed and
-            // the same order
-            Random rng = new Random();
+            // the shared generator, so calls very close together still get different orders
+            Random rng = random;
             int n = list.Count;
             // Fisher-Yates: each position from the end swaps with a random index at or before it
             while (n > 1)
