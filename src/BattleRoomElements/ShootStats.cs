@@ -130,9 +130,9 @@ namespace YCOM.BattleRoomElements
         public void DrawResults(SpriteBatch spr, Vector2 position)
         {
             Vector2 start = position;
-            foreach (Tuple<string, Color> _e in shortBreakdown)
+            foreach (Tuple<string, Color> line in shortBreakdown)
             {
-                spr.DrawString(Support.TextureBin.MainFont, _e.Item1, start, _e.Item2);
+                spr.DrawString(Support.TextureBin.MainFont, line.Item1, start, line.Item2);
                 start.Y += 16;
             }
         }

@@ -200,8 +200,8 @@ namespace YCOM.Entities
         {
             if (!walkingSet.CanWalkToPosition(pos))
                 return -1;
-            Vector2Int temp = GridPosition;
-            int tempH = Height;
+            Vector2Int startGrid = GridPosition;
+            int startHeight = Height;
 
             // position and height are changed so cover and line of sight are measured from the
             // candidate tile; both must be restored before returning
@@ -247,10 +247,10 @@ namespace YCOM.Entities
             tally += MathExtra.GetRandomInt(0, 5);
 
             // reset our position properties
-            GridPosition = temp;
+            GridPosition = startGrid;
             // no early return sits between the swap and here, so the real position is always put
             // back
-            Height = tempH;
+            Height = startHeight;
             return tally;
         }
 
@@ -315,12 +315,12 @@ namespace YCOM.Entities
             int gridDist = (int)(pos - e.GridPosition).ToVector2().Length();
             // closeness bonus: distance 0 gives 30, distance 10 gives 30 - 19 = 11, and it reaches
             // 0 at about distance 13
-            int friend =
+            int closeness =
                 Math.Max(0, 30 - (int)(Math.Pow(gridDist, 1.3f)));
             // builds a whole path for every tile and every enemy; tiles within 6 steps get 10 more
             if (walkingSet.GetPathToPosition(pos).Count <= 6)
-                friend += 10;
-            return base.ExtraTallyPerOtherTeam(pos, e) + friend;
+                closeness += 10;
+            return base.ExtraTallyPerOtherTeam(pos, e) + closeness;
         }
     }
 }

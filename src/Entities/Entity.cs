@@ -151,18 +151,18 @@ namespace YCOM.Entities
 
         public Vector2Int? IntersectsWithGround()
         {
-            Vector2Int? cumulative;
+            Vector2Int? groundTile;
             // Returns the first corner, in this order, that lies over a tile taller than the
             // entity's own Height. It returns null if there is none.
-            if ((cumulative = IntersectsWithTileAt(Position)) != null)
-                return cumulative;
-            if ((cumulative = IntersectsWithTileAt(Position + Size - Vector2.One * 1)) != null)
-                return cumulative;
-            if ((cumulative = IntersectsWithTileAt(Position + Vector2.UnitX * (Size.X - 1))) != null)
-                return cumulative;
-            if ((cumulative = IntersectsWithTileAt(Position + Vector2.UnitY * (Size.Y - 1))) != null)
-                return cumulative;
-            return cumulative;
+            if ((groundTile = IntersectsWithTileAt(Position)) != null)
+                return groundTile;
+            if ((groundTile = IntersectsWithTileAt(Position + Size - Vector2.One * 1)) != null)
+                return groundTile;
+            if ((groundTile = IntersectsWithTileAt(Position + Vector2.UnitX * (Size.X - 1))) != null)
+                return groundTile;
+            if ((groundTile = IntersectsWithTileAt(Position + Vector2.UnitY * (Size.Y - 1))) != null)
+                return groundTile;
+            return groundTile;
         }
         private Vector2Int? IntersectsWithTileAt(Vector2 pos)
         {

@@ -49,9 +49,9 @@ namespace YCOM.Entities
         #region Cover
         public EntityCover coverSet;
         #endregion
-        public LivingEntity(Vector2 position, Team team, LivingAnimationSet texture, BattleRoom room, EntityStats stats = null) : base(position, room)
+        public LivingEntity(Vector2 position, Team team, LivingAnimationSet animation, BattleRoom room, EntityStats stats = null) : base(position, room)
         {
-            this.Animation = texture;
+            this.Animation = animation;
             this.team = team;
             Dead = false;
 
@@ -216,17 +216,17 @@ namespace YCOM.Entities
                 // through the fog map, may react.
                 if (line.You.Overwatch && room.CheckFogMap(line.You.GridPosition))
                 {
-                    List<LineOfSight> re_linesForOther = line.You.GetEnemiesInSight();
+                    List<LineOfSight> linesForOther = line.You.GetEnemiesInSight();
                     // Sight is recomputed from the watcher's side, because seeing is not assumed
                     // to go both ways. If the watcher has no line back, its overwatch is cancelled
                     // and an error title is shown instead.
-                    LineOfSight shotLine = re_linesForOther.Find((LineOfSight l) => { return l.You == this; });
+                    LineOfSight shotLine = linesForOther.Find((LineOfSight l) => { return l.You == this; });
                     if (shotLine != null)
                     {
-                        ShootStats re_shootStats = new ShootStats(shotLine);
+                        ShootStats reactionShootStats = new ShootStats(shotLine);
                         // No shot is scheduled at 0% aim. Overwatch stays on, so it can fire on a
                         // later step.
-                        if (re_shootStats.AimPercentage > 0)
+                        if (reactionShootStats.AimPercentage > 0)
                         {
                            
 

@@ -196,7 +196,7 @@ namespace YCOM.Rooms
             // Each of these queues is dequeued once per matching marker. More markers than queued
             // soldiers makes Dequeue throw.
             Queue<Soldier> aliens = new Queue<Soldier>(Soldier.CreateVersusTeam());
-            Queue<Soldier> enemyahumons = new Queue<Soldier>(Soldier.CreateVersusTeam());
+            Queue<Soldier> humans = new Queue<Soldier>(Soldier.CreateVersusTeam());
 
             Width = int.Parse(lines[currLine++]);
             Height = int.Parse(lines[currLine++]);
@@ -229,7 +229,7 @@ namespace YCOM.Rooms
                 {
                     if (soldiers == null)
                     {
-                        YourTeam.TeamMembers.Add(new Player(pos.ToVector2() * TILE_SIZE, YourTeam, this, new EntityStats(enemyahumons.Dequeue())));
+                        YourTeam.TeamMembers.Add(new Player(pos.ToVector2() * TILE_SIZE, YourTeam, this, new EntityStats(humans.Dequeue())));
                     }
                     else if (soldiers.Count > soldierCount)
                         YourTeam.TeamMembers.Add(new Player(pos.ToVector2() * TILE_SIZE, YourTeam, this, new EntityStats(soldiers[soldierCount++])));

@@ -153,7 +153,7 @@ namespace YCOM.Rooms
                     if (Input.IsKeyTapped(Keys.P)) nodes.Add(new EditNode(mouseTile, "P"));
                     if (Input.IsKeyTapped(Keys.O)) nodes.Add(new EditNode(mouseTile, "EP"));
                     // Removes every node on the tile, including duplicates placed by repeated taps.
-                    if (Input.IsKeyDown(Keys.Delete)) nodes.RemoveAll(_e => _e.pos == mouseTile);
+                    if (Input.IsKeyDown(Keys.Delete)) nodes.RemoveAll(node => node.pos == mouseTile);
                 }
 
                 // save / load
@@ -199,9 +199,9 @@ namespace YCOM.Rooms
                 // world tiles, while the text above stays in screen space.
                 spr.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, SamplerState.PointClamp, DepthStencilState.Default, RasterizerState.CullCounterClockwise, null, Camera.ComputeTranslation());
                 spr.Draw(TextureBin.GetTexture("selector"), GetPixelFromGrid(mouseTile), Color.Black);
-                foreach (EditNode _e in nodes)
+                foreach (EditNode node in nodes)
                 {
-                    spr.DrawString(TextureBin.SmallFont, _e.name, GetPixelFromGrid(_e.pos), Color.Red);
+                    spr.DrawString(TextureBin.SmallFont, node.name, GetPixelFromGrid(node.pos), Color.Red);
                 }
                 spr.End();
             }

@@ -21,7 +21,7 @@ namespace YCOM.Rooms
         /// Scale applied to the whole batch in Draw. Positions there are in half-size units, so
         /// SCREEN_WIDTH / 2 spans the full screen.
         /// </summary>
-        Matrix m;
+        Matrix scaleMatrix;
         List<string> text = new List<string>();
         int index = 0;
         /// <summary>
@@ -31,7 +31,7 @@ namespace YCOM.Rooms
 
         public HelpRoom()
         {
-            m = Matrix.CreateScale(2f);
+            scaleMatrix = Matrix.CreateScale(2f);
 
             // The arcade build gets its own intro and controls pages. The remaining pages are
             // shared.
@@ -121,7 +121,7 @@ namespace YCOM.Rooms
                         BlendState.AlphaBlend,
                         SamplerState.PointClamp,
                         DepthStencilState.Default,
-                        RasterizerState.CullCounterClockwise, null, m);
+                        RasterizerState.CullCounterClockwise, null, scaleMatrix);
 
             spriteBatch.DrawString(TextureBin.MainFont, text[index], Vector2.One * 16 + new Vector2(offset,0), Color.White);
 

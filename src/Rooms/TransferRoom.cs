@@ -55,10 +55,10 @@ namespace YCOM.Rooms
             spriteBatch.DrawString(TextureBin.MainFont, text, new Vector2((int)pos.X, (int)pos.Y) + Vector2.One * 2, Color.Black, 0, Vector2.Zero, 3, SpriteEffects.None, 0);
             spriteBatch.DrawString(TextureBin.MainFont, text, new Vector2((int)pos.X, (int)pos.Y), Color.White, 0, Vector2.Zero, 3, SpriteEffects.None, 0);
 
-            var t2 = "Press F1 to open the menu...";
+            var menuHint = "Press F1 to open the menu...";
 
-            spriteBatch.DrawString(TextureBin.MainFont, t2, Vector2.One * 8 + Vector2.One * 2, Color.Black, 0, Vector2.Zero, 2, SpriteEffects.None, 0);
-            spriteBatch.DrawString(TextureBin.MainFont, t2, Vector2.One * 8, Color.White, 0, Vector2.Zero, 2, SpriteEffects.None, 0);
+            spriteBatch.DrawString(TextureBin.MainFont, menuHint, Vector2.One * 8 + Vector2.One * 2, Color.Black, 0, Vector2.Zero, 2, SpriteEffects.None, 0);
+            spriteBatch.DrawString(TextureBin.MainFont, menuHint, Vector2.One * 8, Color.White, 0, Vector2.Zero, 2, SpriteEffects.None, 0);
             
             spriteBatch.End();
         }

@@ -26,16 +26,16 @@ namespace YCOM.Support
         static Dictionary<string, Texture2D> texDic = new Dictionary<string, Texture2D>();
         public static void LoadTextures(ContentManager content)
         {
-            string[] x = Directory.GetFiles(content.RootDirectory + "/Textures/");
-            string in1;
-            foreach (string _e in x)
+            string[] files = Directory.GetFiles(content.RootDirectory + "/Textures/");
+            string name;
+            foreach (string file in files)
             {
                 // Strips the directory up to the last '/' and the 4-character extension:
                 // ".../Textures/grass.xnb" gives "grass".
-                in1 = _e.Substring(_e.LastIndexOf('/') + 1, _e.Length - 5 - _e.LastIndexOf('/'));
+                name = file.Substring(file.LastIndexOf('/') + 1, file.Length - 5 - file.LastIndexOf('/'));
                 // Add throws if two files produce the same name or if loading runs twice.
-                texDic.Add(in1, content.Load<Texture2D>("Textures/" + in1));
-                texDic[in1].Name = in1;
+                texDic.Add(name, content.Load<Texture2D>("Textures/" + name));
+                texDic[name].Name = name;
             }
             MainFont = content.Load<SpriteFont>("mainFont");
             TitleFont = content.Load<SpriteFont>("powerFont");

@@ -411,12 +411,12 @@ namespace YCOM.BattleRoomElements.BattleEvents
 
             Vector2 cinOffset = Vector2.UnitY * (CINEMA_LINE - underLine) * (1f - t);
             // Each sprite is scaled by its own animation's width to one tile.
-            float mul1 = tileWidth / lineOfSight.Me.Animation.Width;
-            LivingAnimationSet ani1 = lineOfSight.Me.Animation;
-            spr.Draw(ani1.BattleSet.GetTexture(), playerPos + cinOffset + Vector2.UnitY * lineOfSight.Me.PictureOffset * mul1, ani1.BattleSet.GetSourceRect(), ani1.MyColor, 0f, Vector2.Zero, mul1, SpriteEffects.None, 0f);
-            float mul2 = tileWidth / lineOfSight.You.Animation.Width;
-            LivingAnimationSet ani2 = lineOfSight.You.Animation;
-            spr.Draw(ani2.BattleSet.GetTexture(), enemyPos + cinOffset + Vector2.UnitY * lineOfSight.You.PictureOffset * mul2, ani2.BattleSet.GetSourceRect(), ani2.MyColor, 0f, Vector2.Zero, mul2, SpriteEffects.FlipHorizontally, 0f);
+            float myScale = tileWidth / lineOfSight.Me.Animation.Width;
+            LivingAnimationSet myAnimation = lineOfSight.Me.Animation;
+            spr.Draw(myAnimation.BattleSet.GetTexture(), playerPos + cinOffset + Vector2.UnitY * lineOfSight.Me.PictureOffset * myScale, myAnimation.BattleSet.GetSourceRect(), myAnimation.MyColor, 0f, Vector2.Zero, myScale, SpriteEffects.None, 0f);
+            float yourScale = tileWidth / lineOfSight.You.Animation.Width;
+            LivingAnimationSet yourAnimation = lineOfSight.You.Animation;
+            spr.Draw(yourAnimation.BattleSet.GetTexture(), enemyPos + cinOffset + Vector2.UnitY * lineOfSight.You.PictureOffset * yourScale, yourAnimation.BattleSet.GetSourceRect(), yourAnimation.MyColor, 0f, Vector2.Zero, yourScale, SpriteEffects.FlipHorizontally, 0f);
 
             //bullets
 
@@ -443,11 +443,11 @@ namespace YCOM.BattleRoomElements.BattleEvents
         {
             List<Tuple<string, Color>> results = shootStats.GetJustAimResults();
 
-            Vector2 tbs = DrawHelper.GetTextBoxSize(results, TextureBin.SmallFont, 4f);
+            Vector2 textBoxSize = DrawHelper.GetTextBoxSize(results, TextureBin.SmallFont, 4f);
 
             // Places the text block so it ends 72 pixels above screen centre; the lines are drawn
             // at scale 2, hence size times 2.
-            float yPos = Engine.SCREEN_HEIGHT / 2 - 72 - tbs.Y;
+            float yPos = Engine.SCREEN_HEIGHT / 2 - 72 - textBoxSize.Y;
             float middle = Engine.SCREEN_WIDTH / 2;
 
             foreach (Tuple<string, Color> line in results)

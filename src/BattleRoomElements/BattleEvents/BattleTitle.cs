@@ -94,15 +94,15 @@ namespace YCOM.BattleRoomElements.BattleEvents
 			// run out.
 			if (!allowedToClose)
 			{
-				string _text = "Pass the " + (Engine.UsingController ? "controller" : "keyboard") + " to next player.";
+				string prompt = "Pass the " + (Engine.UsingController ? "controller" : "keyboard") + " to next player.";
 				// Half the size, truncated to whole pixels, is used as the origin so the prompt
 				// centres on pos.
-				var textSize = TextureBin.MainFont.MeasureString(_text) / 2.0f;
+				var textSize = TextureBin.MainFont.MeasureString(prompt) / 2.0f;
 				textSize.X = (int)(textSize.X);
 				textSize.Y = (int)(textSize.Y);
 				var pos = new Vector2((int)(Engine.SCREEN_WIDTH / 2.0f), 48);
-				spriteBatch.DrawString(TextureBin.MainFont, _text, pos + Vector2.One * 4.0f, Color.Black, 0.0f, textSize, 3.0f, SpriteEffects.None, 0.0f);
-				spriteBatch.DrawString(TextureBin.MainFont, _text, pos, Color.White, 0.0f, textSize, 3.0f, SpriteEffects.None, 0.0f);
+				spriteBatch.DrawString(TextureBin.MainFont, prompt, pos + Vector2.One * 4.0f, Color.Black, 0.0f, textSize, 3.0f, SpriteEffects.None, 0.0f);
+				spriteBatch.DrawString(TextureBin.MainFont, prompt, pos, Color.White, 0.0f, textSize, 3.0f, SpriteEffects.None, 0.0f);
 			}
 			
 		}

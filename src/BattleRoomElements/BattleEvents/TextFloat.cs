@@ -38,15 +38,15 @@ namespace YCOM.BattleRoomElements.BattleEvents
 				timer += .025f;
 		}
 
-		public void Draw(SpriteBatch spr, float alpha2)
+		public void Draw(SpriteBatch spr, float alpha)
 		{
 			// Fades in and slides down 64 pixels over the first 40 updates, then holds.
 			float a = MathHelper.Clamp(timer, 0, 1);
 			Vector2 size = TextureBin.MainFont.MeasureString(text);
 			float yOffset = MathHelper.SmoothStep(64, 0, a);
 			// Black copy offset by 4 pixels as a drop shadow, drawn first so it sits behind.
-			spr.DrawString(TextureBin.MainFont, text, pos + Vector2.One * 4 + Vector2.UnitY * yOffset, Color.Black * a * alpha2, 0, size / 2, 3, SpriteEffects.None, 0);
-			spr.DrawString(TextureBin.MainFont, text, pos + Vector2.UnitY * yOffset, c * a * alpha2, 0, size / 2, 3, SpriteEffects.None, 0);
+			spr.DrawString(TextureBin.MainFont, text, pos + Vector2.One * 4 + Vector2.UnitY * yOffset, Color.Black * a * alpha, 0, size / 2, 3, SpriteEffects.None, 0);
+			spr.DrawString(TextureBin.MainFont, text, pos + Vector2.UnitY * yOffset, c * a * alpha, 0, size / 2, 3, SpriteEffects.None, 0);
 		}
 	}
 }
