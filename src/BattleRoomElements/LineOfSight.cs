@@ -325,7 +325,7 @@ namespace YCOM.BattleRoomElements
         {
             // Same scheme as PlotLine, carried into 3D: axes are swapped until the driving axis x
             // is at least as long as the other two, and y and z each keep their own error term.
-            bool steep = Math.Abs(y1 - y0) > Math.Abs(x1 - x0); ;
+            bool steep = Math.Abs(y1 - y0) > Math.Abs(x1 - x0);
             if (steep)
             {
                 Swap<int>(ref x0, ref y0);

@@ -38,8 +38,8 @@ namespace YCOM.BattleRoomElements
             AdjustAim(ref aim, "Base Aim", Me.Stats.Aim);
 
             // Height difference is clamped to ±2: one level gives ±5, two or more give ±20.
-            int newHeight = (int)MathHelper.Clamp(Me.GetTileHeightBelowMe() - You.GetTileHeightBelowMe(), -2, 2);
-            if (newHeight != 0) AdjustAim(ref aim, "Height " + (newHeight > 0 ? "Advantage" : "Disadvantage"), (int)Math.Sign(newHeight) * (newHeight == 1 || newHeight == -1 ? 5 : 20));
+            int newHeight = MathHelper.Clamp(Me.GetTileHeightBelowMe() - You.GetTileHeightBelowMe(), -2, 2);
+            if (newHeight != 0) AdjustAim(ref aim, "Height " + (newHeight > 0 ? "Advantage" : "Disadvantage"), Math.Sign(newHeight) * (newHeight == 1 || newHeight == -1 ? 5 : 20));
 
             ConsiderAim(ref aim, "Enemy Evasiveness", -You.Stats.Evasiveness);
 
@@ -52,7 +52,7 @@ namespace YCOM.BattleRoomElements
             // per tile (20 tiles: -40), over 7 costs half per tile truncated (10 tiles: -5).
             if (lineOfSight.Distance < ULTRA_CLOSE_DISTANCE) AdjustAim(ref aim, "Ultra Close Quaters", 40);
             else if (lineOfSight.Distance < CLOSE_DISTANCE) AdjustAim(ref aim, "Close Quaters", 10);
-            else if (lineOfSight.Distance > FAR_DISTANCE) AdjustAim(ref aim, "Far Distance", (int)(lineOfSight.Distance * -2));
+            else if (lineOfSight.Distance > FAR_DISTANCE) AdjustAim(ref aim, "Far Distance", lineOfSight.Distance * -2);
             else if (lineOfSight.Distance > DIMINISHING_DISTANCE) AdjustAim(ref aim, "Distance", (int)(lineOfSight.Distance * -0.5f));
 
             if (lineOfSight.MePeeking) AdjustAim(ref aim, "Requires Player To Peek", -3);
@@ -67,7 +67,7 @@ namespace YCOM.BattleRoomElements
 
             // The breakdown lines are unclamped, so they can sum past 0 or 100 while the total
             // shown is clamped.
-            AimPercentage = (int)MathHelper.Clamp(aim, 0, 100);
+            AimPercentage = MathHelper.Clamp(aim, 0, 100);
 
             // Crit uses the already clamped aim; e.g. 80% aim adds 8.
             CritPercentage = Me.Stats.CriticalHitLuck;
@@ -88,7 +88,7 @@ namespace YCOM.BattleRoomElements
             }
 
             // compacting
-            CritPercentage = (int)MathHelper.Clamp(CritPercentage, 00, 100);
+            CritPercentage = MathHelper.Clamp(CritPercentage, 0, 100);
         }
         /// <summary>
         /// Like AdjustAim but skips zero values so they leave no breakdown line.
@@ -123,7 +123,7 @@ namespace YCOM.BattleRoomElements
             result.Add(new Tuple<string, Color>("Enemy Health: " + You.Stats.Health + "/" + You.Stats.MaxHealth, Color.Red));
             result.Add(new Tuple<string, Color>("Max Damage: " + Me.Stats.Attack, Color.LawnGreen));
             result.Add(new Tuple<string, Color>("Aim: " + AimPercentage + "%", Color.Yellow));
-            result.Add(new Tuple<string, Color>("Critical Hit Chance: " + (CritPercentage) + "%", Color.LightGray));
+            result.Add(new Tuple<string, Color>("Critical Hit Chance: " + CritPercentage + "%", Color.LightGray));
 
             return result;
         }

@@ -115,7 +115,7 @@ namespace YCOM.Entities
                 Velocity = Vector2.Zero;
                 // Outside its own turn the entity is snapped to its tile centre and its drawn
                 // height to its tile Height, discarding any sub-tile offset or fall.
-                Vector2 GoalPosition = (GridPosition.ToVector2() + Vector2.One * 0.5f) * (float)room.TILE_SIZE;
+                Vector2 GoalPosition = (GridPosition.ToVector2() + Vector2.One * 0.5f) * room.TILE_SIZE;
                 PixelHeight = Height * room.HEIGHT_CHANGE;
 
                 if (Center != GoalPosition)
@@ -393,7 +393,7 @@ namespace YCOM.Entities
                 Grounded = true;
             }
             // Floor, so Height only rises once PixelHeight reaches a full step.
-            Height = (int)Math.Floor(PixelHeight / (float)room.HEIGHT_CHANGE);
+            Height = (int)Math.Floor(PixelHeight / room.HEIGHT_CHANGE);
         }
 
         /// <summary>

@@ -695,27 +695,23 @@ namespace YCOM.Entities
                         spr.DrawString(TextureBin.MainFont, sight.GetStatString(), Vector2.One * 64f, Color.Red, 0, Vector2.Zero, 0.5f, SpriteEffects.None, 0);
                     }
 
-                    Vector2Int pos2;
-
                     // Debug drawing uses only the first enemy team member.
-                    foreach (Vector2Int pos1 in
+                    foreach (Vector2Int peekPosition in
                         coverSet.GetCoverPeekPositionsFromOtherPos(room.EnemyTeam.TeamMembers[0].GridPosition))
                     {
-                        pos2 = pos1;
                         DrawHelper.DrawRectangle(
                             spr,
-                            Vector2.One * 1 + pos2.ToVector2() * room.TILE_SIZE,
+                            Vector2.One + peekPosition.ToVector2() * room.TILE_SIZE,
                             Vector2.One * room.TILE_SIZE,
                             Color.Purple,
                             0.025f);
                     }
-                    foreach (Vector2Int pos1 in
+                    foreach (Vector2Int coverDirection in
                         coverSet.GetCoverDirectionsFromOtherPos(room.EnemyTeam.TeamMembers[0].GridPosition))
                     {
-                        pos2 = pos1;
                         DrawHelper.DrawRectangle(
                             spr,
-                            Vector2.One * 2 + (GridPosition + pos2).ToVector2() * room.TILE_SIZE,
+                            Vector2.One * 2 + (GridPosition + coverDirection).ToVector2() * room.TILE_SIZE,
                             Vector2.One * room.TILE_SIZE,
                             Color.Orange,
                             0);

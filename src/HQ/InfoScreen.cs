@@ -40,7 +40,6 @@ namespace YCOM.HQ
         protected void ResizeScreen()
         {
             Vector2 totalSize = Vector2.Zero;
-            SpriteFont font = TextureBin.MainFont;
             foreach (InfoLine line in info)
             {
                 Vector2 textSize = line.font.MeasureString(line.text);

@@ -42,18 +42,13 @@ namespace YCOM.HQ
 
         private void UpdateText()
         {
-            List<InfoLine> info2 = new List<InfoLine>();
-
             #region creating text
             info.Clear();
 
             info.Add(new InfoLine("DAY " + GameStats.Instance.Days, Color.White, TextureBin.TitleFont, 5f));
             info.Add(new InfoLine("Money: " + GameStats.Instance.Money + "$", Color.White, TextureBin.SmallFont, 2f));
-            // The alloys line gets an 8 spacing only when event lines follow; info2 is always
-            // empty here, so only the event count decides.
-            info.Add(new InfoLine("Alien Alloys: " + GameStats.Instance.AlienAlloys, Color.White, TextureBin.SmallFont, info2.Count > 0 ? 8 : GameStats.Instance.Events.Count > 0 ? 8 : 0));
-
-            info.AddRange(info2);
+            // The alloys line gets an 8 spacing only when event lines follow.
+            info.Add(new InfoLine("Alien Alloys: " + GameStats.Instance.AlienAlloys, Color.White, TextureBin.SmallFont, GameStats.Instance.Events.Count > 0 ? 8 : 0));
 
             // Sorts the shared event list in place by days remaining, so the nearest event is
             // listed first.

@@ -462,11 +462,9 @@ namespace YCOM.Rooms
         {
             // Floor, not a plain cast, so negative pixels map to negative grid cells. Example: -1
             // / 16 floors to -1, where a cast would give 0.
-            Vector2Int returnVec = new Vector2Int(
+            return new Vector2Int(
                 (int)Math.Floor(vec.X / TILE_SIZE),
                 (int)Math.Floor(vec.Y / TILE_SIZE));
-
-            return returnVec;
         }
 
         public Vector2 GetPixelFromGrid(Vector2Int vec)

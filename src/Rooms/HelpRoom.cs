@@ -7,7 +7,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Media;
 using YCOM.Support;
-using System.Collections.Generic;
 
 namespace YCOM.Rooms
 {

@@ -161,12 +161,10 @@ namespace YCOM.Rooms {
                 delegate {// Options
                     // Labels are built once when the menu opens. Each toggle below rewrites its
                     // own label by index, so the order of these lists must match.
-                    string music = MusicMenuString();
-                    string shoot = ShootMenuString();
                     submenu = new Submenu(
                         new List<string> {
-                            music,
-                            shoot,
+                            MusicMenuString(),
+                            ShootMenuString(),
                             ControllerMenuString(),
                             FullscreenMenuString(),
                             TutorialMenuString(),
@@ -416,7 +414,7 @@ namespace YCOM.Rooms {
                 Matrix.CreateRotationX(MathHelper.Lerp(0, 0.4f, submenuAmountS)) *
                 Matrix.CreateScale(MathHelper.Lerp(1, 0.35f, submenuAmountS)) *
                 Matrix.CreateTranslation(new Vector3(Engine.Resolution / 4, 0)) *
-                Matrix.CreateScale(1,1,0);;
+                Matrix.CreateScale(1,1,0);
 
             spriteBatch.GraphicsDevice.Clear(Color.Black);
 

@@ -43,14 +43,12 @@ namespace YCOM.Support
         // list extension method to randomly rearrange element
         public static void Shuffle<T>(this IList<T> list)
         {
-            // the shared generator, so calls very close together still get different orders
-            Random rng = random;
             int n = list.Count;
             // Fisher-Yates: each position from the end swaps with a random index at or before it
             while (n > 1)
             {
                 n--;
-                int k = rng.Next(n + 1);
+                int k = random.Next(n + 1);
                 T value = list[k];
                 list[k] = list[n];
                 list[n] = value;

@@ -137,12 +137,11 @@ namespace YCOM.BattleRoomElements.BattleEvents
                     //Decrement life points of all soldiers on grenade range
                     foreach (Vector2Int effectGrid in stats.GetEffectArea())
                     {
-                        var toEffectGrid = effectGrid;
                         // Every tile in the effect area is ashed, whether or not an entity stands
                         // on it.
-                        stats.room.GetTileAtGrid(toEffectGrid).SetToAshTexture();
+                        stats.room.GetTileAtGrid(effectGrid).SetToAshTexture();
 
-                        var ent = stats.room.FindEntityAtGrid(toEffectGrid);
+                        var ent = stats.room.FindEntityAtGrid(effectGrid);
                         if (ent != null)
                             if (ent is LivingEntity)
                             {
@@ -180,8 +179,7 @@ namespace YCOM.BattleRoomElements.BattleEvents
                         //Flatten all area grids
                         foreach (Vector2Int effectGrid in stats.GetEffectArea())
                         {
-                            var toEffectGrid = effectGrid;
-                            stats.room.GetTileAtGrid(toEffectGrid).Height = 0;
+                            stats.room.GetTileAtGrid(effectGrid).Height = 0;
                         }
 
                         //Make sure the smog starts to cover the battlefield appropriately

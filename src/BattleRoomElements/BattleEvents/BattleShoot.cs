@@ -251,9 +251,8 @@ namespace YCOM.BattleRoomElements.BattleEvents
                             {
                                 // The crit roll only happens on a hit, so Critical keeps its
                                 // default false on a miss.
-                                bool crit = MathExtra.GetRandomInt(0, 100) < shootStats.CritPercentage;
-                                Critical = crit;
-                                int damage = CalculateDamage(crit);
+                                Critical = MathExtra.GetRandomInt(0, 100) < shootStats.CritPercentage;
+                                int damage = CalculateDamage(Critical);
 
 
                                 string damageText = "-" + damage;
@@ -275,7 +274,7 @@ namespace YCOM.BattleRoomElements.BattleEvents
                             }
                             // Moves on to Result and clears the action so Result sets up its own
                             // timer.
-                            stage = (Stage)((int)stage + 1);
+                            stage++;
                             timerAction = null;
                         }
 
@@ -407,7 +406,7 @@ namespace YCOM.BattleRoomElements.BattleEvents
             }
             // Maps the bar position from underLine to CINEMA_LINE onto 0 to 1; units are pushed
             // down by the remaining distance so they rise in with the bars.
-            float t = (float)(cinemaLine - underLine) / (float)(CINEMA_LINE - underLine);
+            float t = (cinemaLine - underLine) / (CINEMA_LINE - underLine);
 
             Vector2 cinOffset = Vector2.UnitY * (CINEMA_LINE - underLine) * (1f - t);
             // Each sprite is scaled by its own animation's width to one tile.
