@@ -95,14 +95,14 @@ namespace YCOM.BattleRoomElements
         public void SetToSandTexture()
         {
             MyTexture = TextureBin.GetTexture("sandGround" + 
-                MathExtra.GetRandomInt(0,4).ToString());
+                MathExtra.GetRandomInt(0, SAND_TYPES).ToString());
             MySideTexture = TextureBin.GetTexture("dirt");
         }
 
         public void SetToRoadTexture()
         {
             MyTexture = TextureBin.GetTexture("road" +
-                MathExtra.GetRandomInt(0, 6).ToString());
+                MathExtra.GetRandomInt(0, ROAD_TYPES).ToString());
             MySideTexture = TextureBin.GetTexture("dirt");
         }
 
@@ -113,20 +113,20 @@ namespace YCOM.BattleRoomElements
         public void SetToAshTexture()
         {
             MyTexture = TextureBin.GetTexture("ash" +
-                MathExtra.GetRandomInt(0, 6).ToString());
+                MathExtra.GetRandomInt(0, ASH_TYPES).ToString());
         }
 
         public void SetToConcreteTexture()
         {
             MyTexture = TextureBin.GetTexture("concrete" +
-                MathExtra.GetRandomInt(0, 5).ToString());
+                MathExtra.GetRandomInt(0, CONCRETE_TYPES).ToString());
             MySideTexture = TextureBin.GetTexture("bricks");
         }
 
         public void SetToEndGroundTexture()
         {
             MyTexture = TextureBin.GetTexture("endGround" +
-                MathExtra.GetRandomInt(0, 3).ToString());
+                MathExtra.GetRandomInt(0, END_GROUND_TYPES).ToString());
             MySideTexture = TextureBin.GetTexture("dirt");
         }
         #endregion
@@ -225,9 +225,7 @@ namespace YCOM.BattleRoomElements
                 if (gridPosition.X < room.Width - 1 &&
                     room.GetTileAtGrid(gridPosition + Vector2Int.UnitX).Height < Height)
                 {
-                    // uses tileSize/2 instead of HEIGHT_CHANGE for the neighbor's height, unlike
-                    // the other sides
-                    int neighborsHeight = room.GetTileAtGrid(gridPosition + Vector2Int.UnitX).Height * tileSize/2;
+                    int neighborsHeight = room.GetTileAtGrid(gridPosition + Vector2Int.UnitX).Height * room.HEIGHT_CHANGE;
                     DrawHelper.DrawVerticleLine(spriteBatch,
                         realPos + new Vector2Int(tileSize - 1, -heightRelative), tileSize + heightRelative - neighborsHeight,
                         darkColor, drawLayer, 1);

@@ -317,10 +317,10 @@ namespace YCOM.Entities
 
             for (int i = 0; i < Stats.Health; i++)
             {
-               // Units are laid out in rows of four (i % 4 matches HEALTH_BAR_LENGTH), stacked
+               // Units are laid out in rows of HEALTH_BAR_LENGTH (four), stacked
                // upward. Neighbours overlap by one pixel. 6 health gives a row of 4 and then 2
                // above it.
-               spr.Draw(healthUnitTexture, startHealthHBPosition + new Vector2((healthUnitTexture.Width - 1) * (i % 4), -healthUnitTexture.Height * (i / HEALTH_BAR_LENGTH)), healthBarColor);
+               spr.Draw(healthUnitTexture, startHealthHBPosition + new Vector2((healthUnitTexture.Width - 1) * (i % HEALTH_BAR_LENGTH), -healthUnitTexture.Height * (i / HEALTH_BAR_LENGTH)), healthBarColor);
             }
             // The underline width covers at most one full row: min(4, health) units.
             spr.Draw(TextureBin.GetTexture("darkPixel"), startHealthHBPosition + Vector2.UnitY * (healthUnitTexture.Height + 1), null, healthBarColor, 0f, Vector2.Zero, new Vector2(Math.Min(HEALTH_BAR_LENGTH, Stats.Health) * (healthUnitTexture.Width - 1), 1), SpriteEffects.None, 0f);

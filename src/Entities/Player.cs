@@ -522,7 +522,7 @@ namespace YCOM.Entities
             }
             MaxSizeV2 += border * 2;
 
-            Vector2 start = new Vector2(12, Engine.Resolution.Y - (MaxSizeV2.Y + 12));
+            Vector2 start = new Vector2(BattleControl.HUD_SPACING, Engine.Resolution.Y - (MaxSizeV2.Y + BattleControl.HUD_SPACING));
             return DrawInfoBox(spr, start, MaxSizeV2, list, font, spacing, border,maxSize);
         }
 
@@ -538,8 +538,8 @@ namespace YCOM.Entities
             MaxSizeV2 += border * 2;
 
             // percentRevealed slides the box in from the bottom-right corner: at 0 its top-left is
-            // at the screen corner, at 1 it sits 12 px inside.
-            Vector2 start = Engine.Resolution - (MaxSizeV2 + 12 * Vector2.One) * percentRevealed;
+            // at the screen corner, at 1 it sits HUD_SPACING px inside.
+            Vector2 start = Engine.Resolution - (MaxSizeV2 + BattleControl.HUD_SPACING * Vector2.One) * percentRevealed;
             return DrawInfoBox(spr, start, MaxSizeV2, list, font, spacing, border, maxSize);
         }
 
@@ -583,18 +583,18 @@ namespace YCOM.Entities
             float borderx = 8;
             float bordery = 4;
 
-            // confirm.animation slides the dialog in from the right edge; at 1 it ends 12 px from
-            // the right.
+            // confirm.animation slides the dialog in from the right edge; at 1 it ends HUD_SPACING
+            // px from the right.
             DrawHelper.DrawRectangle(
                  spr,
-                 new Vector2(Engine.Resolution.X - (12 + borderx * 2 + size.X) * confirm.animation, 12),
+                 new Vector2(Engine.Resolution.X - (BattleControl.HUD_SPACING + borderx * 2 + size.X) * confirm.animation, BattleControl.HUD_SPACING),
                  size + new Vector2(borderx * 2, bordery * 2),
                  Color.Black * 0.3f,
                  0);
 
             DrawHelper.DrawRectangleOutline(
                  spr,
-                 new Vector2(Engine.Resolution.X - (12 + borderx * 2 + size.X) * confirm.animation, 12),
+                 new Vector2(Engine.Resolution.X - (BattleControl.HUD_SPACING + borderx * 2 + size.X) * confirm.animation, BattleControl.HUD_SPACING),
                  size + new Vector2(borderx * 2, bordery * 2),
                  new Color(30, 30, 30),
                  0, 2);
@@ -603,7 +603,7 @@ namespace YCOM.Entities
             spr.DrawString(
                 TextureBin.MainFont,
                 confirm.dialog,
-                new Vector2(Engine.Resolution.X - (size.X + 12 + borderx) * confirm.animation, 12 + bordery) + Vector2.One * 2,
+                new Vector2(Engine.Resolution.X - (size.X + BattleControl.HUD_SPACING + borderx) * confirm.animation, BattleControl.HUD_SPACING + bordery) + Vector2.One * 2,
                 Color.Black,
                 0, Vector2.Zero,
                 2, SpriteEffects.None, 0);
@@ -611,7 +611,7 @@ namespace YCOM.Entities
             spr.DrawString(
                 TextureBin.MainFont,
                 confirm.dialog,
-                new Vector2(Engine.Resolution.X - (size.X + 12 + borderx) * confirm.animation, 12 + bordery),
+                new Vector2(Engine.Resolution.X - (size.X + BattleControl.HUD_SPACING + borderx) * confirm.animation, BattleControl.HUD_SPACING + bordery),
                 Color.White,
                 0, Vector2.Zero,
                 2, SpriteEffects.None, 0);

@@ -444,7 +444,7 @@ namespace YCOM.Rooms
             if (IsGridOnMap(pos))
                 return map[pos.X, pos.Y];
             else
-                return new Tile(TileType.Ground, 100);
+                return new Tile(TileType.Ground, Tile.REALLY_TALL);
         }
 
         public Entity FindEntityAtGrid(Vector2Int pos)

@@ -91,16 +91,16 @@ namespace YCOM.Rooms
 			Vector2Int bottomRightCam = room.GetGridFromPixel(room.Camera.Position + room.Camera.CameraViewportSize / 2);
 			// Clamped to the fog map bounds so indexing stays in range when the camera is near the
 			// edge.
-			int max_x = Math.Min(fogMap.GetLength(0), bottomRightCam.X / 8 + 1);
-			int max_y = Math.Min(fogMap.GetLength(1), bottomRightCam.Y / 8 + 1);
-			for (int i = Math.Max(0, topLeftCam.X / 8); i < max_x; i++)
+			int max_x = Math.Min(fogMap.GetLength(0), bottomRightCam.X / BattleRoom.FOG_CELL_SIZE + 1);
+			int max_y = Math.Min(fogMap.GetLength(1), bottomRightCam.Y / BattleRoom.FOG_CELL_SIZE + 1);
+			for (int i = Math.Max(0, topLeftCam.X / BattleRoom.FOG_CELL_SIZE); i < max_x; i++)
 			{
-				for (int j = Math.Max(0, topLeftCam.Y / 8); j < max_y; j++)
+				for (int j = Math.Max(0, topLeftCam.Y / BattleRoom.FOG_CELL_SIZE); j < max_y; j++)
 				{
 					// On average one cell in 40 spawns a puff each frame, placed with a random
 					// jitter inside the cell.
 					if (!fogMap[i, j] && MathExtra.GetRandomInt(0, 40) == 0)
-						smog.Add(new Smog(new Vector2(i + MathExtra.GetRandomFloat() - .5f, j + MathExtra.GetRandomFloat() - .1f) * 8 * room.TILE_SIZE));
+						smog.Add(new Smog(new Vector2(i + MathExtra.GetRandomFloat() - .5f, j + MathExtra.GetRandomFloat() - .1f) * BattleRoom.FOG_CELL_SIZE * room.TILE_SIZE));
 				}
 			}
 		}

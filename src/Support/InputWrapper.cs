@@ -122,8 +122,8 @@ namespace YCOM.Support
             return Input.IsKeyTapped(lastKey) ||
                 (Input.IsGamePadConnected &&
                 (Input.IsGamePadButtonTapped(lastButton) ||
-                (Input.GetGamePadState().ThumbSticks.Right.X < -0.7f &&
-                Input.GetGamePadStatePrev().ThumbSticks.Right.X >= -0.7f)));
+                (Input.GetGamePadState().ThumbSticks.Right.X < -THUMB_STUCK_TAP &&
+                Input.GetGamePadStatePrev().ThumbSticks.Right.X >= -THUMB_STUCK_TAP)));
         }
 
         /// <summary>
@@ -144,8 +144,8 @@ namespace YCOM.Support
             return Input.IsKeyTapped(selectDownKey) ||
                 (Input.IsGamePadConnected &&
                 (Input.IsGamePadButtonTapped(selectDownButton) ||
-                (Input.GetGamePadState().ThumbSticks.Left.Y < -0.7f &&
-                Input.GetGamePadStatePrev().ThumbSticks.Left.Y >= -0.7f)));
+                (Input.GetGamePadState().ThumbSticks.Left.Y < -THUMB_STUCK_TAP &&
+                Input.GetGamePadStatePrev().ThumbSticks.Left.Y >= -THUMB_STUCK_TAP)));
         }
 
         /// <summary>
@@ -155,8 +155,8 @@ namespace YCOM.Support
         public static bool IsLeftTapped()
         {
             return IsSelectLastTapped() ||
-                (Input.GetGamePadState().ThumbSticks.Left.X < -0.7f &&
-                Input.GetGamePadStatePrev().ThumbSticks.Left.X >= -0.7f);
+                (Input.GetGamePadState().ThumbSticks.Left.X < -THUMB_STUCK_TAP &&
+                Input.GetGamePadStatePrev().ThumbSticks.Left.X >= -THUMB_STUCK_TAP);
         }
 
         public static bool IsRightTapped()
