@@ -165,11 +165,11 @@ namespace YCOM.BattleRoomElements
 
             if (!Paused && remainingPlayers.Count > 0)
             {
-                var t = TextureBin.GetTexture("bar");
-                spriteBatch.Draw(t, Vector2.One * HUD_SPACING, null, Color.Black * 0.4f, 0.0f, Vector2.Zero, 2.0f, SpriteEffects.None, 0.0f);
+                var bar = TextureBin.GetTexture("bar");
+                spriteBatch.Draw(bar, Vector2.One * HUD_SPACING, null, Color.Black * 0.4f, 0.0f, Vector2.Zero, 2.0f, SpriteEffects.None, 0.0f);
                 // Fill width is the fraction of time left: 3200 of 6400 ms on a 100 px bar gives
                 // 50 px, drawn at scale 2.
-                spriteBatch.Draw(t, Vector2.One * HUD_SPACING, new Rectangle(0, 0, (int)(t.Width * (remainingPlayers[0].Time / remainingPlayers[0].MaxTime)), t.Height), ActiveTeamColor, 0.0f, Vector2.Zero, 2.0f, SpriteEffects.None, 0.0f);
+                spriteBatch.Draw(bar, Vector2.One * HUD_SPACING, new Rectangle(0, 0, (int)(bar.Width * (remainingPlayers[0].Time / remainingPlayers[0].MaxTime)), bar.Height), ActiveTeamColor, 0.0f, Vector2.Zero, 2.0f, SpriteEffects.None, 0.0f);
                 spriteBatch.Draw(TextureBin.GetTexture("barEmpty"), Vector2.One * HUD_SPACING, null, Color.White, 0.0f, Vector2.Zero, 2.0f, SpriteEffects.None, 0.0f);
 
                 // Shown value is milliseconds divided by 60, so 6400 reads "107".
@@ -192,19 +192,17 @@ namespace YCOM.BattleRoomElements
             foreach (var e in room.Teams[teamIndex].TeamMembers)
                 remainingPlayers.Add(new EntityBundle(e, e.Stats.PatienceInMilliseconds));
 
-            var c = ActiveTeamColor;
-            eventQueue.Add(new BattleTitle(TEAM_START_TIME, new List<string>() { "Team", room.Teams[turn].Name, "Start" }, new List<Color>() { Color.White, c, Color.White }));
+            eventQueue.Add(new BattleTitle(TEAM_START_TIME, new List<string>() { "Team", room.Teams[turn].Name, "Start" }, new List<Color>() { Color.White, ActiveTeamColor, Color.White }));
         }
 
         private void StartEntityTurn()
         {
-            var c = ActiveTeamColor;
             // The start banner appears only when CheckFogMap passes for the entity's position;
             // TurnStart runs either way.
             if (room.CheckFogMap(remainingPlayers[0].Entity.GridPosition))
             {
-                string[] m = {"Player", remainingPlayers[0].Entity.Stats.FullName, "Start"};
-                ShowTitle(m, new [] { Color.White, c, Color.White });
+                string[] lines = {"Player", remainingPlayers[0].Entity.Stats.FullName, "Start"};
+                ShowTitle(lines, new [] { Color.White, ActiveTeamColor, Color.White });
             }
             remainingPlayers[0].Entity.TurnStart();
         }
@@ -254,11 +252,11 @@ namespace YCOM.BattleRoomElements
         {
             if (remainingPlayers.Count > 0)
             {
-                var t = remainingPlayers[0];
+                var bundle = remainingPlayers[0];
                 remainingPlayers.RemoveAt(0);
                 // Rotates the head to the back; bundles keep their remaining Time, so skipping a
                 // soldier does not refill its clock.
-                remainingPlayers.Insert(remainingPlayers.Count, t);
+                remainingPlayers.Insert(remainingPlayers.Count, bundle);
                 remainingPlayers[0].Entity.ResumeTurn();
             }
         }
@@ -270,10 +268,10 @@ namespace YCOM.BattleRoomElements
         {
             if (remainingPlayers.Count > 0)
             {
-                var t = remainingPlayers[remainingPlayers.Count - 1];
+                var bundle = remainingPlayers[remainingPlayers.Count - 1];
                 remainingPlayers.RemoveAt(remainingPlayers.Count - 1);
                 // Inverse of ChangeToNextEntity: the last bundle becomes the head.
-                remainingPlayers.Insert(0, t);
+                remainingPlayers.Insert(0, bundle);
                 remainingPlayers[0].Entity.ResumeTurn();
             }
         }

@@ -111,9 +111,9 @@ namespace YCOM.HQ
                 int numItems = sol.EquippedItems.Count;
                 for (int i = 0; i < numItems; i++)
                 {
-                    Equippable tmp = sol.EquippedItems[0];
+                    Equippable item = sol.EquippedItems[0];
                     sol.EquippedItems.RemoveAt(0);
-                    GameStats.Instance.EquippableItems.Add(tmp);
+                    GameStats.Instance.EquippableItems.Add(item);
                 }
             }
         }));
@@ -444,9 +444,9 @@ namespace YCOM.HQ
                 int numItems = localSoilder.EquippedItems.Count;
                 for (int i = 0; i < numItems; i++)
                 {
-                    Equippable tmp = localSoilder.EquippedItems[0];
+                    Equippable item = localSoilder.EquippedItems[0];
                     localSoilder.EquippedItems.RemoveAt(0);
-                    GameStats.Instance.EquippableItems.Add(tmp);
+                    GameStats.Instance.EquippableItems.Add(item);
                 }
             }));
         }

@@ -9,13 +9,13 @@ namespace YCOM.Support
 {
     public class DrawHelper
     {
-        public static void DrawLine(SpriteBatch spriteBatch, Vector2 vector1, Vector2 vector2, Color color, float width = 1)
+        public static void DrawLine(SpriteBatch spriteBatch, Vector2 start, Vector2 end, Color color, float width = 1)
         {
             // Stretches the one pixel texture; width-1 is added so thick lines cover their end
             // cap.
-            float distance = Vector2.Distance(vector1, vector2) + width - 1;
-            float angle = (float)Math.Atan2(vector2.Y - vector1.Y, vector2.X - vector1.X);
-            spriteBatch.Draw(TextureBin.Pixel, vector1, null, color, angle, Vector2.Zero, new Vector2(distance, width), SpriteEffects.None, 0);
+            float distance = Vector2.Distance(start, end) + width - 1;
+            float angle = (float)Math.Atan2(end.Y - start.Y, end.X - start.X);
+            spriteBatch.Draw(TextureBin.Pixel, start, null, color, angle, Vector2.Zero, new Vector2(distance, width), SpriteEffects.None, 0);
         }
 
         public static Vector2 GetDrawPositionForEntity(Entity entity)
@@ -60,28 +60,28 @@ namespace YCOM.Support
             spr.DrawString(font, str, position + new Vector2(xborder, yborder), Color.White * alpha, 0, Vector2.Zero, 2, SpriteEffects.None, 0);
         }
 
-        public static void DrawVerticleLine(SpriteBatch spriteBatch, Vector2Int v1, int length, Color color, float layer = 0, int width = 1)
+        public static void DrawVerticleLine(SpriteBatch spriteBatch, Vector2Int start, int length, Color color, float layer = 0, int width = 1)
         {
-            spriteBatch.Draw(TextureBin.Pixel, new Rectangle(v1.X, v1.Y, width, length), null, color, 0, Vector2.Zero, SpriteEffects.None, layer);
+            spriteBatch.Draw(TextureBin.Pixel, new Rectangle(start.X, start.Y, width, length), null, color, 0, Vector2.Zero, SpriteEffects.None, layer);
         }
 
-        public static void DrawHorizontalLine(SpriteBatch spriteBatch, Vector2Int v1, int length, Color color, float layer = 0, int width = 1)
+        public static void DrawHorizontalLine(SpriteBatch spriteBatch, Vector2Int start, int length, Color color, float layer = 0, int width = 1)
         {
-            spriteBatch.Draw(TextureBin.Pixel, new Rectangle(v1.X, v1.Y, length, width), null, color, 0, Vector2.Zero, SpriteEffects.None, layer);
+            spriteBatch.Draw(TextureBin.Pixel, new Rectangle(start.X, start.Y, length, width), null, color, 0, Vector2.Zero, SpriteEffects.None, layer);
         }
 
-        public static void DrawRectangle(SpriteBatch spriteBatch, Vector2 vector1, Vector2 size, Color color, float layer = 0)
+        public static void DrawRectangle(SpriteBatch spriteBatch, Vector2 position, Vector2 size, Color color, float layer = 0)
         {
-            spriteBatch.Draw(TextureBin.Pixel, new Rectangle((int)(vector1.X), (int)(vector1.Y), (int)size.X, (int)size.Y), null, color, 0, Vector2.Zero, SpriteEffects.None, layer);
+            spriteBatch.Draw(TextureBin.Pixel, new Rectangle((int)(position.X), (int)(position.Y), (int)size.X, (int)size.Y), null, color, 0, Vector2.Zero, SpriteEffects.None, layer);
         }
 
-        public static void DrawRectangleOutline(SpriteBatch spriteBatch, Vector2 vector1, Vector2 size, Color color, float layer = 0, int width = 1)
+        public static void DrawRectangleOutline(SpriteBatch spriteBatch, Vector2 position, Vector2 size, Color color, float layer = 0, int width = 1)
         {
-            DrawHorizontalLine(spriteBatch, Vector2Int.FromVector2(vector1), (int)size.X, color, layer, width);
-            DrawVerticleLine(spriteBatch, Vector2Int.FromVector2(vector1), (int)size.Y, color, layer, width);
-            DrawHorizontalLine(spriteBatch, Vector2Int.FromVector2(vector1 + Vector2.UnitY * (int)size.Y), (int)size.X, color, layer, width);
+            DrawHorizontalLine(spriteBatch, Vector2Int.FromVector2(position), (int)size.X, color, layer, width);
+            DrawVerticleLine(spriteBatch, Vector2Int.FromVector2(position), (int)size.Y, color, layer, width);
+            DrawHorizontalLine(spriteBatch, Vector2Int.FromVector2(position + Vector2.UnitY * (int)size.Y), (int)size.X, color, layer, width);
             // The right edge is one width longer so it closes the bottom right corner.
-            DrawVerticleLine(spriteBatch, Vector2Int.FromVector2(vector1 + Vector2.UnitX * (int)size.X), (int)(size.Y + width), color, layer, width);
+            DrawVerticleLine(spriteBatch, Vector2Int.FromVector2(position + Vector2.UnitX * (int)size.X), (int)(size.Y + width), color, layer, width);
         }
     }
 }

@@ -43,7 +43,7 @@ namespace YCOM.Support
         /// Stick threshold for tap detection: a tap counts only on the update where the axis
         /// crosses past 0.7 from at or below it.
         /// </summary>
-        private const float THUMB_STUCK_TAP = 0.7f;
+        private const float THUMB_STICK_TAP = 0.7f;
         #endregion
 
         #region Bindings
@@ -113,8 +113,8 @@ namespace YCOM.Support
             return Input.IsKeyTapped(nextKey) ||
                 (Input.IsGamePadConnected &&
                 (Input.IsGamePadButtonTapped(nextButton) ||
-                (Input.GetGamePadState().ThumbSticks.Right.X > THUMB_STUCK_TAP &&
-                Input.GetGamePadStatePrev().ThumbSticks.Right.X <= THUMB_STUCK_TAP)));
+                (Input.GetGamePadState().ThumbSticks.Right.X > THUMB_STICK_TAP &&
+                Input.GetGamePadStatePrev().ThumbSticks.Right.X <= THUMB_STICK_TAP)));
         }
 
         public static bool IsSelectLastTapped()
@@ -122,8 +122,8 @@ namespace YCOM.Support
             return Input.IsKeyTapped(lastKey) ||
                 (Input.IsGamePadConnected &&
                 (Input.IsGamePadButtonTapped(lastButton) ||
-                (Input.GetGamePadState().ThumbSticks.Right.X < -THUMB_STUCK_TAP &&
-                Input.GetGamePadStatePrev().ThumbSticks.Right.X >= -THUMB_STUCK_TAP)));
+                (Input.GetGamePadState().ThumbSticks.Right.X < -THUMB_STICK_TAP &&
+                Input.GetGamePadStatePrev().ThumbSticks.Right.X >= -THUMB_STICK_TAP)));
         }
 
         /// <summary>
@@ -135,8 +135,8 @@ namespace YCOM.Support
             return Input.IsKeyTapped(selectUpKey) ||
                 (Input.IsGamePadConnected &&
                 (Input.IsGamePadButtonTapped(selectUpButton) ||
-                (Input.GetGamePadState().ThumbSticks.Left.Y > THUMB_STUCK_TAP &&
-                Input.GetGamePadStatePrev().ThumbSticks.Left.Y <= THUMB_STUCK_TAP)));
+                (Input.GetGamePadState().ThumbSticks.Left.Y > THUMB_STICK_TAP &&
+                Input.GetGamePadStatePrev().ThumbSticks.Left.Y <= THUMB_STICK_TAP)));
         }
 
         public static bool IsDownTapped()
@@ -144,8 +144,8 @@ namespace YCOM.Support
             return Input.IsKeyTapped(selectDownKey) ||
                 (Input.IsGamePadConnected &&
                 (Input.IsGamePadButtonTapped(selectDownButton) ||
-                (Input.GetGamePadState().ThumbSticks.Left.Y < -THUMB_STUCK_TAP &&
-                Input.GetGamePadStatePrev().ThumbSticks.Left.Y >= -THUMB_STUCK_TAP)));
+                (Input.GetGamePadState().ThumbSticks.Left.Y < -THUMB_STICK_TAP &&
+                Input.GetGamePadStatePrev().ThumbSticks.Left.Y >= -THUMB_STICK_TAP)));
         }
 
         /// <summary>
@@ -155,15 +155,15 @@ namespace YCOM.Support
         public static bool IsLeftTapped()
         {
             return IsSelectLastTapped() ||
-                (Input.GetGamePadState().ThumbSticks.Left.X < -THUMB_STUCK_TAP &&
-                Input.GetGamePadStatePrev().ThumbSticks.Left.X >= -THUMB_STUCK_TAP);
+                (Input.GetGamePadState().ThumbSticks.Left.X < -THUMB_STICK_TAP &&
+                Input.GetGamePadStatePrev().ThumbSticks.Left.X >= -THUMB_STICK_TAP);
         }
 
         public static bool IsRightTapped()
         {
             return IsSelectNextTapped() ||
-                (Input.GetGamePadState().ThumbSticks.Left.X > THUMB_STUCK_TAP &&
-                Input.GetGamePadStatePrev().ThumbSticks.Left.X <= THUMB_STUCK_TAP);
+                (Input.GetGamePadState().ThumbSticks.Left.X > THUMB_STICK_TAP &&
+                Input.GetGamePadStatePrev().ThumbSticks.Left.X <= THUMB_STICK_TAP);
         }
 
         /// <summary>

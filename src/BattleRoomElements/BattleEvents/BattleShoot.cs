@@ -368,13 +368,13 @@ namespace YCOM.BattleRoomElements.BattleEvents
         {
             // Bar progress from 0 to 1 doubles as the fade factor for the dimming overlay and the
             // text.
-            float c = cinemaLine / CINEMA_LINE;
-            DrawHelper.DrawRectangle(spr, Vector2.Zero, Engine.Resolution, Color.Black * 0.6f * c);
+            float fade = cinemaLine / CINEMA_LINE;
+            DrawHelper.DrawRectangle(spr, Vector2.Zero, Engine.Resolution, Color.Black * 0.6f * fade);
             DrawHelper.DrawRectangle(spr, Vector2.Zero, new Vector2(Engine.Resolution.X, cinemaLine), Color.Black);
             DrawHelper.DrawRectangle(spr, new Vector2(0, Engine.Resolution.Y - cinemaLine), new Vector2(Engine.Resolution.X, cinemaLine), Color.Black);
 
             if (Engine.ShowInfoDuringAttack)
-                DrawStats(spr, c);
+                DrawStats(spr, fade);
 
             Vector2 drawPos = new Vector2(startX, Engine.Resolution.Y - cinemaLine);
             for (int i = 0; i < tiles; i++)
@@ -424,18 +424,18 @@ namespace YCOM.BattleRoomElements.BattleEvents
 
             //floats
             foreach (TextFloat tf in textFloats)
-                tf.Draw(spr, c);
+                tf.Draw(spr, fade);
 
 
-            Vector2 m = TextureBin.MainFont.MeasureString(text);
-            spr.DrawString(TextureBin.MainFont, text, textPos + Vector2.One * 4f, Color.Black * c, 0, m / 2f, 4f, SpriteEffects.None, 0f);
-            spr.DrawString(TextureBin.MainFont, text, textPos, textColor * c, 0, m / 2f, 4f, SpriteEffects.None, 0f);
+            Vector2 textSize = TextureBin.MainFont.MeasureString(text);
+            spr.DrawString(TextureBin.MainFont, text, textPos + Vector2.One * 4f, Color.Black * fade, 0, textSize / 2f, 4f, SpriteEffects.None, 0f);
+            spr.DrawString(TextureBin.MainFont, text, textPos, textColor * fade, 0, textSize / 2f, 4f, SpriteEffects.None, 0f);
 
 
-            m = TextureBin.MainFont.MeasureString(lineOfSight.Me.Stats.FullName) * 2f;
-            spr.DrawString(TextureBin.MainFont, lineOfSight.Me.Stats.FullName, new Vector2(12, Engine.Resolution.Y - m.Y - 12), goodColor * c, 0f, Vector2.Zero, 2f, SpriteEffects.None, 0f);
-            m = TextureBin.MainFont.MeasureString(lineOfSight.You.Stats.FullName) * 2f;
-            spr.DrawString(TextureBin.MainFont, lineOfSight.You.Stats.FullName, new Vector2(Engine.Resolution.X - 12 - m.X, Engine.Resolution.Y - m.Y - 12), badColor * c, 0f, Vector2.Zero, 2f, SpriteEffects.None, 0f);
+            textSize = TextureBin.MainFont.MeasureString(lineOfSight.Me.Stats.FullName) * 2f;
+            spr.DrawString(TextureBin.MainFont, lineOfSight.Me.Stats.FullName, new Vector2(12, Engine.Resolution.Y - textSize.Y - 12), goodColor * fade, 0f, Vector2.Zero, 2f, SpriteEffects.None, 0f);
+            textSize = TextureBin.MainFont.MeasureString(lineOfSight.You.Stats.FullName) * 2f;
+            spr.DrawString(TextureBin.MainFont, lineOfSight.You.Stats.FullName, new Vector2(Engine.Resolution.X - 12 - textSize.X, Engine.Resolution.Y - textSize.Y - 12), badColor * fade, 0f, Vector2.Zero, 2f, SpriteEffects.None, 0f);
         }
 
         private void DrawStats(SpriteBatch spr, float alpha)
