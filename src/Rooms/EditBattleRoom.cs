@@ -86,7 +86,7 @@ namespace YCOM.Rooms
                 // order.
                 nodes.Add(new EditNode(new Support.Vector2Int(int.Parse(str[index++]), int.Parse(str[index++])), str[index++]));
             }
-            // Presumably so the whole edited map is visible after loading.
+            // So the whole edited map is visible after loading.
             ClearAllFog();
             return true;
         }

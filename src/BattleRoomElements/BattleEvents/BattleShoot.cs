@@ -218,8 +218,7 @@ namespace YCOM.BattleRoomElements.BattleEvents
                         if (timerAction == null)
                         {
                             MeAnimation.SetTemporaryAnimation(BattleAnimation.Shoot, 80, false);
-                            // Roll 0 to 99 against the aim, e.g. 65% aim hits on rolls 0 to 64,
-                            // assuming an exclusive upper bound.
+                            // Roll 0 to 99 against the aim, e.g. 65% aim hits on rolls 0 to 64.
                             Success = MathExtra.GetRandomInt(0, 100) < shootStats.AimPercentage;
                             timerAction = () =>
                             {

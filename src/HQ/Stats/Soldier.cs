@@ -162,8 +162,7 @@ namespace YCOM.HQ.Stats
             Level = 1;
             Aim = MathExtra.GetRandomInt(55, 75);
             Health = MathExtra.GetRandomInt(4, 6);
-            // One roll in five yields 4 attack and the rest yield 3, if the upper bound is
-            // exclusive.
+            // One roll in five yields 4 attack and the rest yield 3.
             BaseAttack = MathExtra.GetRandomInt(0, 5) == 0 ? 4 : 3;
             Patience = MathExtra.GetRandomInt(40, 50);
             CriticalHitLuck = MathExtra.GetRandomInt(5, 15);
